@@ -218,7 +218,7 @@ public class GUICallbacks : MonoBehaviour {
 	{
 		if(PatternSystem.instance.GetLoadingComplete()) {
 			if (AppEventHandler.IsPlayerGameCenterAuthenticated()) {
-				AlleTro.Bridge.showLeaderboard("LEADERBOARD_ID");
+				AlleTro.Bridge.showLeaderboard(AppEventHandler.LeaderboardId);
 			} else {
 				Dialog dialog = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_44"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_45"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_50"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_51"));
 				// If the player accepts, the leaderboard stays enabled and the login is started.
