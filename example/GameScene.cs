@@ -12,6 +12,7 @@ public class GameScene
 {
 	public const float FrameTime = 1.0f / 30.0f;
 
+	public AppEventHandler events;
 	public GUICallbacks callbacks;
 	public ShopCharacter shop;
 	public GUIController gui;
@@ -123,8 +124,8 @@ public class GameScene
 		scene.skinGrid = Child("SkinGrid", gui.panelSkin).AddComponent<GUIGrid>();
 		scene.buySkin = Button(Child("BuySkin", scene.skinGrid.gameObject));
 
-		AppEventHandler events = Add<AppEventHandler>("AppEventHandler");
-		events.gameObject.AddComponent<GoogleAnalyticsV3>();
+		scene.events = Add<AppEventHandler>("AppEventHandler");
+		scene.events.gameObject.AddComponent<GoogleAnalyticsV3>();
 		scene.callbacks = Add<GUICallbacks>("GUICallbacks");
 
 		scene.shop = Add<ShopCharacter>("ShopCharacter");
