@@ -292,7 +292,8 @@ public class GameScene
 	public string Summary()
 	{
 		return "[" + OpenPanels() + "] coins " + GameData.LoadCoin() + ", bills " + GameData.LoadBill()
-			+ ", bike " + shop.GetSelectedCar() + ", skin " + shop.GetSelectedSkin()
+			+ ", bike " + shop.GetSelectedCar() + ", skin " + shop.GetSelectedSkin() + ", " + gui.language.text
+			+ (gui.panelReward.activeSelf ? ", reward " + gui.reward.text : "")
 			+ (GameAttribute.gameAttribute.isPlaying ? ", race " + (int)GameAttribute.gameAttribute.distance + " m, life " + GameAttribute.gameAttribute.life + ", run bills " + GameAttribute.gameAttribute.bill : "")
 			+ (Dialog.open.Count > 0 ? ", dialog open" : "") + (GoogleMobileAds.Api.AdScreen.IsOpen ? ", ad open" : "");
 	}
@@ -300,7 +301,7 @@ public class GameScene
 	public string State()
 	{
 		return Summary()
-			+ "\nlanguage " + gui.language.text + ", sound " + gui.sound.text + ", high score " + gui.highScore.text
+			+ "\nsound " + gui.sound.text + ", high score " + gui.highScore.text
 			+ "\nimpulses " + gui.impulseAmount.text + ", shields " + gui.shieldAmount.text + ", full multiplies " + gui.fullMultiplyAmount.text
 			+ "\nbikes: " + string.Join("; ", gui.carPrices.Select(l => l.text))
 			+ "\nskins: " + string.Join("; ", gui.skinPrices.Select(l => l.text))
