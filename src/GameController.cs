@@ -105,11 +105,17 @@ public class GameController : MonoBehaviour
 	{
 		if (!IsPlaying())
 			return;
+		EndIntro();
+		ShopCharacter.instance.EnablePilot(ShopCharacter.instance.GetSelectedCar());
+		GetPlayerController().enabled = true;
+	}
+
+	// The intro's animations end and the enemy car leaves.
+	private void EndIntro()
+	{
 		ShopCharacter.instance.EndAnimation();
 		ShopCharacter.instance.EndEnemyAnimation();
 		ShopCharacter.instance.GetEnemy().SetActive(false);
-		ShopCharacter.instance.EnablePilot(ShopCharacter.instance.GetSelectedCar());
-		GetPlayerController().enabled = true;
 	}
 
 	public void EndPlaying()
@@ -137,6 +143,7 @@ public class GameController : MonoBehaviour
 		}
 
 		// back to the showroom
+		EndIntro();
 		ShopCharacter.instance.DisablePilots();
 		ShopCharacter.instance.Init();
 	}
