@@ -266,6 +266,14 @@ public class GameScene
 		MethodInfo method = typeof(GUICallbacks).GetMethod(handler);
 		if (method == null || !handler.StartsWith("OnClick"))
 			throw new ArgumentException("no handler " + handler);
+		// the engine delivers a tap only to a shown button: these the game hides and shows itself
+		GameObject button = handler == "OnClickMMFreeBox" ? gui.freeBoxBtt
+			: handler == "OnClickFacebookButton" ? gui.facebookBtt
+			: handler == "OnClickTwitterButton" ? gui.twitterBtt
+			: handler == "OnClickGoogleButton" ? gui.googlePlusBtt
+			: handler == "OnClickMMBuyMission" || handler == "OnClickPack" ? UIButton.current.gameObject : null;
+		if (button != null && !button.activeInHierarchy)
+			throw new InvalidOperationException("the button of " + handler + " is hidden");
 		method.Invoke(callbacks, null);
 		Frame();
 	}
