@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
-	private const string Help = "commands: click <GUICallbacks handler> [slot], answer yes|no, ad close, key escape, app pause, app resume, crash, wait <seconds>, push <text>, state, quit";
+	private const string Help = "commands: click <GUICallbacks handler> [slot], answer yes|no, ad close|skip, key escape, app pause, app resume, crash, wait <seconds>, push <text>, state, quit";
 
 	public static int Main(string[] args)
 	{
@@ -42,7 +42,7 @@ public static class Program
 						scene.Frame();
 						break;
 					case "ad":
-						GoogleMobileAds.Api.AdScreen.Close();
+						GoogleMobileAds.Api.AdScreen.Close(argument != "skip");
 						scene.Frame();
 						break;
 					case "key":

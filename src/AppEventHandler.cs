@@ -128,7 +128,7 @@ public class AppEventHandler : MonoBehaviour {
 	static void HandleOnAdLoadedStatic (object sender, EventArgs args) {
 		Debug.Log ("Anuncio: OnAdLoadedStatic event received.");
 
-		if (firstAd && !GameData.LoadTutorial()) {
+		if (firstAd && !GameData.LoadTutorial() && !GameData.LoadNoAds ()) {
 			showAdMobStaticAd ();
 		}
 	}
@@ -225,9 +225,11 @@ public class AppEventHandler : MonoBehaviour {
 		Debug.Log ("Anuncio: OnAdFailedLoadedRewarded event received.");
 	}
 	
+	static bool rewarded = false;
 	static void HandleOnAdOpenedRewarded (object sender, EventArgs args) {
 		Debug.Log ("Anuncio: OnAdOpenedRewarded event received.");
 		canShowAd = false;
+		rewarded = false;
 	}
 	
 	static void HandleOnAdClosedRewarded (object sender, EventArgs args) {
@@ -237,11 +239,15 @@ public class AppEventHandler : MonoBehaviour {
 		adMobRewardedAd.OnAdLoaded -= HandleOnAdLoadedRewarded;
 		adMobRewardedAd.OnAdOpening -= HandleOnAdOpenedRewarded;
 		adMobRewardedAd.OnAdClosed -= HandleOnAdClosedRewarded;
+		adMobRewardedAd.OnAdRewarded -= HandleOnAdRewarded;
 		
 		requestAdMobRewardMediation ();
 		canShowAd = true;
 		
-		if (GUIController.instance.IsPanelIni ()) {
+		if (!rewarded) {
+			// A video closed before its end pays nothing; the save-me countdown goes on.
+			GameController.instace.ResumeSaveMeCountDown ();
+		} else if (GUIController.instance.IsPanelIni ()) {
 		
 			ShopCharacter.instance.UseFreeBox ();
 			
@@ -252,6 +258,7 @@ public class AppEventHandler : MonoBehaviour {
 	}
 	static void HandleOnAdRewarded (object sender, GoogleMobileAds.Api.Reward e) {
 		Debug.Log ("Anuncio: HandleOnAdRewarded rewarded recibido");
+		rewarded = true;
 	}
 	#endregion
 

@@ -366,7 +366,7 @@ public class GUICallbacks : MonoBehaviour {
 					GameController.instace.SaveMe();
 				} else {
 					// The countdown is held while the purchase dialog is open. Every branch that
-					// ends the dialog either buys or calls ResetSaveMe.
+					// ends the dialog either buys or calls ResetSaveMe; with no dialog it goes on.
 					GameController.instace.PauseSaveMeCountDown();
 					int tmpBills = GameData.LoadBill()+GameAttribute.gameAttribute.bill;
 					// Shortfall shown to the player. It is always positive here, since the
@@ -375,10 +375,10 @@ public class GUICallbacks : MonoBehaviour {
 					// These must stay in the same order as ShopCharacter.buyBillsAmount, because
 					// the index n pairs a product with its amount.
 					string[] strProds=new string[3] {"com.alletro.dirtbikeexplorationracing.bunchofnuts","com.alletro.dirtbikeexplorationracing.heapofnuts","com.alletro.dirtbikeexplorationracing.crateofnuts"};
-					for(int n=0;n<strProds.Length;n++) {
+					int n;
+					for(n=0;n<strProds.Length;n++) {
 						// Offers the first, smallest pack that covers the shortfall. The break
-						// leaves after one offer. If no pack is big enough, no dialog is shown and
-						// the countdown stays paused.
+						// leaves after one offer. If no pack is big enough, no dialog is shown.
 						if(tmpBills+ShopCharacter.instance.buyBillsAmount[n] >= GameController.instace.GetSaveMeCost()) {
 							if(AlleTro.Bridge.IsStoreLoaded && AlleTro.Bridge.IsConnected) {
 								Dialog dialog = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_09"), 
@@ -410,6 +410,7 @@ public class GUICallbacks : MonoBehaviour {
 						break;
 						}
 					}
+					if(n==strProds.Length) GameController.instace.ResumeSaveMeCountDown();
 				}
 			}
 		}

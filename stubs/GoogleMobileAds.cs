@@ -1,6 +1,7 @@
 // Stand-in for the ad network's SDK (GoogleMobileAds.Api). It serves a blank ad: a requested ad loads
 // (OnAdLoaded at the end of the frame), Show opens it (OnAdOpening), and it closes when the host closes
-// it through AdScreen (a rewarded ad pays its reward first: OnAdRewarded, then OnAdClosed).
+// it through AdScreen (a rewarded ad watched to its end pays its reward first: OnAdRewarded, then OnAdClosed;
+// one skipped before its end only closes).
 using System;
 using UnityEngine;
 
@@ -31,18 +32,18 @@ namespace GoogleMobileAds.Api
 	// The ad on the screen; the host closes it.
 	public static class AdScreen
 	{
-		private static Action close;
+		private static Action<bool> close;
 
 		public static bool IsOpen { get { return close != null; } }
 
-		public static void Close()
+		public static void Close(bool watchedToTheEnd = true)
 		{
-			Action closing = close;
+			Action<bool> closing = close;
 			close = null;
-			closing();
+			closing(watchedToTheEnd);
 		}
 
-		internal static void Open(string adUnitId, Action onClose)
+		internal static void Open(string adUnitId, Action<bool> onClose)
 		{
 			Debug.Log("Ad shown: " + adUnitId);
 			close = onClose;
@@ -77,7 +78,7 @@ namespace GoogleMobileAds.Api
 		public void Show()
 		{
 			loaded = false;
-			AdScreen.Open(adUnitId, () => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
+			AdScreen.Open(adUnitId, watched => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
 			if (OnAdOpening != null)
 				OnAdOpening(this, EventArgs.Empty);
 		}
@@ -117,9 +118,9 @@ namespace GoogleMobileAds.Api
 		public void Show()
 		{
 			loaded = false;
-			AdScreen.Open(adUnitId, () =>
+			AdScreen.Open(adUnitId, watched =>
 			{
-				if (OnAdRewarded != null)
+				if (watched && OnAdRewarded != null)
 					OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
 				if (OnAdClosed != null)
 					OnAdClosed(this, EventArgs.Empty);

@@ -40,7 +40,8 @@ public class DeviceJobTests
 		Assert.True(AdScreen.IsOpen);
 		Assert.Equal(0, AppEventHandler.GetAddRaces());
 
-		scene = Play.Played(RuntimePlatform.Android, () => GameData.SaveNoAds(true));
+		scene = Play.Start(RuntimePlatform.Android, () => { GameData.SaveTutorial(false); GameData.SaveNoAds(true); });
+		Assert.False(AdScreen.IsOpen);
 		scene.Wait(31.0f);
 		for (int race = 0; race < 2; race++)
 		{

@@ -227,6 +227,11 @@ public class MenuJobTests
 
 		scene = Play.Played(RuntimePlatform.Android);
 		scene.Click("OnClickMMFreeBox");
+		GoogleMobileAds.Api.AdScreen.Close(false);
+		scene.Frame();
+		Assert.False(scene.gui.panelReward.activeSelf);
+		Assert.Equal(0, GameData.LoadFreeBoxCount());
+		scene.Click("OnClickMMFreeBox");
 		Assert.False(scene.gui.panelReward.activeSelf);
 		GoogleMobileAds.Api.AdScreen.Close();
 		Assert.True(scene.gui.panelReward.activeSelf);

@@ -23,11 +23,12 @@ public static class Play
 		return scene;
 	}
 
-	// Saved progress with the tutorial done; the first ad, shown after loading, is closed.
+	// Saved progress with the tutorial done; the first ad, shown after loading unless ads were removed, is closed.
 	public static GameScene Played(RuntimePlatform platform = RuntimePlatform.LinuxPlayer, Action before = null, bool online = false)
 	{
 		GameScene scene = Start(platform, () => { GameData.SaveTutorial(false); if (before != null) before(); }, true, online);
-		GoogleMobileAds.Api.AdScreen.Close();
+		if (GoogleMobileAds.Api.AdScreen.IsOpen)
+			GoogleMobileAds.Api.AdScreen.Close();
 		scene.Frame();
 		return scene;
 	}

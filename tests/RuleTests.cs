@@ -90,6 +90,22 @@ public class RuleTests
 		Assert.Equal(13, GameData.LoadBill());
 		Assert.Equal(1.0f, GameAttribute.gameAttribute.life);
 		Assert.False(GameData.LoadBuyingNutsFromSaveMe());
+
+		// a video skipped saves nothing, and no pack covers the cost: no dialog; either way the countdown goes on
+		foreach (string handler in new[] { "OnClickGPSaveMeVideo", "OnClickGPSaveMe" })
+		{
+			scene = Play.Played(RuntimePlatform.Android, () => Bridge.OpenStore(true));
+			GameController.instace.saveMeCost = 200;
+			Play.Race(scene);
+			scene.Crash();
+			scene.Frame();
+			scene.Click(handler);
+			if (GoogleMobileAds.Api.AdScreen.IsOpen)
+				GoogleMobileAds.Api.AdScreen.Close(false);
+			Assert.Empty(Dialog.open);
+			scene.Wait(5.5f);
+			Assert.Equal("Score", scene.OpenPanels());
+		}
 	}
 
 	[Fact]
