@@ -249,7 +249,8 @@ public class AppEventHandler : MonoBehaviour {
 			GameController.instace.ResumeSaveMeCountDown ();
 		} else if (GUIController.instance.IsPanelIni ()) {
 		
-			ShopCharacter.instance.UseFreeBox ();
+			if (ShopCharacter.instance.watchingFreeCoins) ShopCharacter.instance.AddCoins (ShopCharacter.instance.freeCoins);
+			else ShopCharacter.instance.UseFreeBox ();
 			
 		} else if (GUIController.instance.IsPanelSaveMe ()) {
 			

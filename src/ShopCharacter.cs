@@ -151,6 +151,8 @@ public class ShopCharacter : MonoBehaviour
 	private bool usingImpulse;						// flag is using an impulse
 	private bool usingShield;						// flag is using a shield
 	private bool usingFullMultiply;					// flag is using a full multiply
+	[HideInInspector]
+	public bool watchingFreeCoins;					// flag the rewarded video is the free coins one
 
 	[HideInInspector]
 	public bool buying;								// flag is buying
@@ -1985,10 +1987,11 @@ public class ShopCharacter : MonoBehaviour
 	public void FreeCoins()
 	{
 		// On devices other than Android and iPhone, the coins are granted directly. On mobile,
-		// nothing is granted in this method.
+		// they are granted when the video closes.
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
 			if(AppEventHandler.showAdMobRewardedAd())
 			{
+				watchingFreeCoins = true;
 			}
 			else
 			{
@@ -2006,6 +2009,7 @@ public class ShopCharacter : MonoBehaviour
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
 			if(AppEventHandler.showAdMobRewardedAd())
 			{
+				watchingFreeCoins = false;
 			}
 			else
 			{

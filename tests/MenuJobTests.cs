@@ -214,6 +214,9 @@ public class MenuJobTests
 		Assert.True(GoogleMobileAds.Api.AdScreen.IsOpen);
 		string shown = Play.Output(() => scene.Click("OnClickMMFreeCoins"));
 		Assert.Contains("Device: message No video", shown);
+		GoogleMobileAds.Api.AdScreen.Close();
+		Assert.Equal(100, GameData.LoadCoin());
+		Assert.Equal(0, GameData.LoadFreeBoxCount());
 	}
 
 	[Fact]
