@@ -9,10 +9,10 @@ public class GUICallbacks : MonoBehaviour {
 
 	private void Awake()
 	{
-		GUICallbacks.instance = this;
+		instance = this;
 		// Only iOS and Android builds route save-me through the store. Other platforms revive
 		// without payment.
-		this.isiOSorAndroid = ((Application.platform == RuntimePlatform.IPhonePlayer) || (Application.platform == RuntimePlatform.Android));
+		isiOSorAndroid = Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android;
 	}
 	
 	private void Start()

@@ -231,9 +231,7 @@ public class ShopCharacter : MonoBehaviour
 		for (int i = 0; i < players.Length; i++)
 		{
 			// Every car object must carry an AudioSource, or this line throws.
-			CharacterData data = players[i];
-			AudioSource source = data.player.GetComponent<AudioSource>();
-			source.enabled = false;
+			players[i].player.GetComponent<AudioSource>().enabled = false;
 		}
 	}
 
@@ -253,7 +251,6 @@ public class ShopCharacter : MonoBehaviour
 
 		for (int i = 0; i < players.Length; i++)
 		{
-			CharacterData d = players[i];
 			// Term keys are padded to two digits. For example, index 0 gives CARS/CAR_01 and index
 			// 9 gives CARS/CAR_10.
 			string n = "CARS/CAR_";
@@ -266,12 +263,11 @@ public class ShopCharacter : MonoBehaviour
 			{
 				n += ni;
 			}
-			d.name = lang.GetTermTranslation(n);
+			players[i].name = lang.GetTermTranslation(n);
 		}
 
 		for (int i = 0; i < skins.Length; i++)
 		{
-			SkinData d = skins[i];
 			string n = "SKINS/SKIN_";
 			int ni = i + 1;
 			if (ni < 10)
@@ -282,7 +278,7 @@ public class ShopCharacter : MonoBehaviour
 			{
 				n += ni;
 			}
-			d.name = lang.GetTermTranslation(n);
+			skins[i].name = lang.GetTermTranslation(n);
 		}
 	}
 
@@ -905,7 +901,7 @@ public class ShopCharacter : MonoBehaviour
 		int nm = Missions.instance.GetFirstMissionInGroup() + nMission;
 
 		// coins type
-		if ((GameData.LoadCoin() >= missionPrice[nm]))
+		if (GameData.LoadCoin() >= missionPrice[nm])
 		{
 			// nm is the absolute mission index, the group's first mission plus the offset.
 			// missionPrice must therefore cover every mission, not just one group.
@@ -2148,29 +2144,25 @@ public class ShopCharacter : MonoBehaviour
 	{
 		for (int i = 0; i < players.Length; i++)
 		{
-			Controller c = players[i].player.GetComponent<Controller>();
-			c.GetComponent<Controller>().EnablePilot();
+			players[i].player.GetComponent<Controller>().EnablePilot();
 		}
 	}
 	public void DisablePilots()
 	{
 		for (int i = 0; i < players.Length; i++)
 		{
-			Controller c = players[i].player.GetComponent<Controller>();
-			c.GetComponent<Controller>().DisablePilot();
+			players[i].player.GetComponent<Controller>().DisablePilot();
 		}
 	}
 
 	public void EnablePilot(int i)
 	{
-		Controller c = players[i].player.GetComponent<Controller>();
-		c.GetComponent<Controller>().EnablePilot();
+		players[i].player.GetComponent<Controller>().EnablePilot();
 	}
 
 	public void DisablePilot(int i)
 	{
-		Controller c = players[i].player.GetComponent<Controller>();
-		c.GetComponent<Controller>().DisablePilot();
+		players[i].player.GetComponent<Controller>().DisablePilot();
 	}
 
 	public void ShowSidewalksBehind()
