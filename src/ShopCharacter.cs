@@ -253,32 +253,32 @@ public class ShopCharacter : MonoBehaviour
 		{
 			// Term keys are padded to two digits. For example, index 0 gives CARS/CAR_01 and index
 			// 9 gives CARS/CAR_10.
-			string n = "CARS/CAR_";
-			int ni = i + 1;
-			if (ni < 10)
+			string term = "CARS/CAR_";
+			int number = i + 1;
+			if (number < 10)
 			{
-				n += "0" + ni;
+				term += "0" + number;
 			}
 			else
 			{
-				n += ni;
+				term += number;
 			}
-			players[i].name = lang.GetTermTranslation(n);
+			players[i].name = lang.GetTermTranslation(term);
 		}
 
 		for (int i = 0; i < skins.Length; i++)
 		{
-			string n = "SKINS/SKIN_";
-			int ni = i + 1;
-			if (ni < 10)
+			string term = "SKINS/SKIN_";
+			int number = i + 1;
+			if (number < 10)
 			{
-				n += "0" + ni;
+				term += "0" + number;
 			}
 			else
 			{
-				n += ni;
+				term += number;
 			}
-			skins[i].name = lang.GetTermTranslation(n);
+			skins[i].name = lang.GetTermTranslation(term);
 		}
 	}
 
@@ -924,9 +924,9 @@ public class ShopCharacter : MonoBehaviour
 	//-------------------------------------------------------------------------------------------------------------------------
 	private void AskForCoinsPackage(int price)
 	{
-		// n is the shortfall shown to the player. For example, a price of 1000 with 300 coins
+		// The shortfall shown to the player. For example, a price of 1000 with 300 coins
 		// owned gives 700.
-		int n = (price - GameData.LoadCoin());
+		int shortfall = price - GameData.LoadCoin();
 		string[] coinsProds = new string [] {"com.alletro.dirtbikeexplorationracing.stackofcoins",
 											"com.alletro.dirtbikeexplorationracing.pileofcoins",
 											"com.alletro.dirtbikeexplorationracing.vaultofcoins",
@@ -942,7 +942,7 @@ public class ShopCharacter : MonoBehaviour
 			if (GameData.LoadCoin () + buyCoinsAmount[i] >= price) {
 				if (AlleTro.Bridge.IsStoreLoaded && AlleTro.Bridge.IsConnected) {
 					Dialog d = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_03"), 
-						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_04") + n.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_05") + 
+						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_04") + shortfall.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_05") + 
 						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_06") + buyCoinsAmount[i].ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_07") + 
 						AlleTro.Bridge.getProductLocalizedPrice(coinsProds[i]) + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_08"), 
 						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_01"), 
@@ -958,7 +958,7 @@ public class ShopCharacter : MonoBehaviour
 					// offer. The break makes sure only one dialog appears per request.
 					AlleTro.Bridge.loadStore();
 					Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_15"), 
-						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_16") + n.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_17") + 
+						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_16") + shortfall.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_17") + 
 						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_18"));
 					break;
 				}
@@ -968,7 +968,7 @@ public class ShopCharacter : MonoBehaviour
 
 	private void AskForBillsPackage(int price)
 	{
-		int n = (price - GameData.LoadBill());
+		int shortfall = price - GameData.LoadBill();
 		string[] billsProds = new string [] {"com.alletro.dirtbikeexplorationracing.bunchofnuts",
 											"com.alletro.dirtbikeexplorationracing.heapofnuts",
 											"com.alletro.dirtbikeexplorationracing.crateofnuts",
@@ -980,7 +980,7 @@ public class ShopCharacter : MonoBehaviour
 			if (GameData.LoadBill () + buyBillsAmount[i] >= price) {
 				if (AlleTro.Bridge.IsStoreLoaded && AlleTro.Bridge.IsConnected) {
 					Dialog d = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_09"), 
-						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_10") + n.ToString() + 
+						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_10") + shortfall.ToString() + 
 						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_11") + 
 						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_12") +  buyBillsAmount[i].ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_13") + 
 						AlleTro.Bridge.getProductLocalizedPrice(billsProds[i]) + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_14"), 
@@ -992,7 +992,7 @@ public class ShopCharacter : MonoBehaviour
 				} else {
 					AlleTro.Bridge.loadStore();
 					Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_19"), 
-						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_20") + n.ToString() + 
+						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_20") + shortfall.ToString() + 
 						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_21") + 
 						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_22"));
 					break;
@@ -1914,51 +1914,51 @@ public class ShopCharacter : MonoBehaviour
 	public void BuyPackCoins(string packId)
 	{
 		SoundManager.instance.PlayingSound("BuyClic");
-		// An id that matches no pack leaves t at 0. The sound still plays, and 0 coins are added.
-		// The array indices must match the product order used in AskForCoinsPackage.
-		int t = 0;
+		// An id that matches no pack leaves the amount at 0. The sound still plays, and 0 coins are
+		// added. The array indices must match the product order used in AskForCoinsPackage.
+		int amount = 0;
 		// select type - well... if there are parametres on google or itunes i don't have to do it here....
 		if (packId == "com.alletro.dirtbikeexplorationracing.stackofcoins")
 		{
-			t = buyCoinsAmount[0];
+			amount = buyCoinsAmount[0];
 		}
 		else if (packId == "com.alletro.dirtbikeexplorationracing.pileofcoins")
 		{
-			t = buyCoinsAmount[1];
+			amount = buyCoinsAmount[1];
 		}
 		else if (packId == "com.alletro.dirtbikeexplorationracing.vaultofcoins")
 		{
-			t = buyCoinsAmount[2];
+			amount = buyCoinsAmount[2];
 		}
 		else if (packId == "com.alletro.dirtbikeexplorationracing.mountainofcoins")
 		{
-			t = buyCoinsAmount[3];
+			amount = buyCoinsAmount[3];
 		}
-		AddCoins(t);
+		AddCoins(amount);
 	}
 	public void BuyPackBills(string packId)
 	{
 		SoundManager.instance.PlayingSound("BuyClic");
-		int t = 0;
+		int amount = 0;
 		// select type - well... if there are parametres on google or itunes i don't have to do it here....
 		if (packId == "com.alletro.dirtbikeexplorationracing.bunchofnuts")
 		{
-			t = buyBillsAmount[0];
+			amount = buyBillsAmount[0];
 		}
 		else if (packId == "com.alletro.dirtbikeexplorationracing.heapofnuts")
 		{
-			t = buyBillsAmount[1];
+			amount = buyBillsAmount[1];
 		}
 		else if (packId == "com.alletro.dirtbikeexplorationracing.crateofnuts")
 		{
-			t = buyBillsAmount[2];
+			amount = buyBillsAmount[2];
 		}
 		else if (packId == "com.alletro.dirtbikeexplorationracing.mountainofbills")
 		{
-			t = buyBillsAmount[3];
+			amount = buyBillsAmount[3];
 		}
 		// save and in current
-		AddBills(t);
+		AddBills(amount);
 
 		// The saved flag marks a bill purchase started from the save-me prompt. It is cleared
 		// first so the resume runs only once.
