@@ -32,7 +32,7 @@ public class AppEventHandler : MonoBehaviour {
 		public static readonly int[] AchievementPoints = { 2500, 10000, 100000, 1000000, 2000000 };
 	#endregion
 
-	#region Centrad Definitions
+	#region Store Definitions
 		public const string DoubleCoinsId = "com.alletro.dirtbikeexplorationracing.doublecoins";
 		public const string NoAdsId = "com.alletro.dirtbikeexplorationracing.noads";
 
